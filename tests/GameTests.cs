@@ -60,6 +60,14 @@ public class GameTests
 		return output.ToString();
 	}
 
+	// Runs the commands from the main menu, reached from the splash under a saved nick.
+	string MainMenu(params string[] commands)
+	{
+		PlayerPrefs.SetString("NickJugador", "ana");
+		Run("wait 2.1");
+		return Run(commands);
+	}
+
 	static string Drawn => string.Join(" | ", Engine.drawn);
 	static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 	static Transform Ball => GameObject.Find("Balon(Clone)")?.transform;
@@ -115,8 +123,7 @@ public class GameTests
 	[Fact]
 	public void FlagsSwitchTheLanguageAndARestartRemembersIt()
 	{
-		PlayerPrefs.SetString("NickJugador", "ana");
-		Run("wait 2.1", "tap 345 575");
+		MainMenu("tap 345 575");
 		Assert.StartsWith("fondoEnEn", Drawn);
 		Assert.Contains("IdiomaEscogido=1", File.ReadAllText("PlayerPrefs.txt"));
 		Host.Start();
@@ -129,8 +136,7 @@ public class GameTests
 	[Fact]
 	public void PlayShowsTheLoadingScreenThenTheMatch()
 	{
-		PlayerPrefs.SetString("NickJugador", "ana");
-		Run("wait 2.1", "tap 200 222");
+		MainMenu("tap 200 222");
 		Assert.EndsWith("fondoCargando", Drawn);
 		Assert.Contains("[EscenaJuego]", Run("wait 0.2"));
 	}
@@ -138,9 +144,8 @@ public class GameTests
 	[Fact]
 	public void BestScoreIsShownOnMainMenuAndRanking()
 	{
-		PlayerPrefs.SetString("NickJugador", "ana");
 		PlayerPrefs.SetInt("PuntuacionMasAlta", 340);
-		Run("wait 2.1");
+		MainMenu();
 		Assert.Contains("| 340", Drawn);
 		Run("tap 200 307");
 		Assert.EndsWith("| 340", Drawn);
@@ -149,8 +154,7 @@ public class GameTests
 	[Fact]
 	public void MoreGamesOpensTheStore()
 	{
-		PlayerPrefs.SetString("NickJugador", "ana");
-		Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Developer", Run("wait 2.1", "tap 200 392"));
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Developer", MainMenu("tap 200 392"));
 	}
 
 	[Fact]
@@ -166,8 +170,7 @@ public class GameTests
 	[Fact]
 	public void MainMenuSetsUpTheBannerAndEnablesAds()
 	{
-		PlayerPrefs.SetString("NickJugador", "ana");
-		Assert.Contains("Ads enabled: BANNER HORIZONTAL banner of YOUR_AD_UNIT_ID at BOTTOM CENTER_HORIZONTAL", Run("wait 2.1"));
+		Assert.Contains("Ads enabled: BANNER HORIZONTAL banner of YOUR_AD_UNIT_ID at BOTTOM CENTER_HORIZONTAL", MainMenu());
 	}
 
 	[Fact]
@@ -183,8 +186,7 @@ public class GameTests
 		RestartServer();
 		foreach (var (nick, score) in new[] { ("bo", 50), ("ana", 120) })
 			Assert.NotEqual("", new WWW($"http://scores.example/admin/Aplicaciones/balonmano.php?nombreJugador={nick}&puntuacionJugador={score}&idUnico=1").text);
-		PlayerPrefs.SetString("NickJugador", "ana");
-		Run("wait 2.1", "tap 200 307");
+		MainMenu("tap 200 307");
 		Assert.Contains("| 1 | ana | 120 | 2 | bo | 50 | 3 |  |  | 4 |", Drawn);
 		StopServer();
 		Run("tap 350 590", "tap 200 307");

@@ -46,11 +46,9 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static void Destroy(Object obj, float t = 0f) => Engine.destroys.Add((Owner(obj), Engine.time + t));
+		public static void Destroy(Object obj, float t = 0f) => Engine.destroys.Add(((GameObject)obj, Engine.time + t));
 
-		public static void DontDestroyOnLoad(Object target) => Owner(target).keep = true;
-
-		static GameObject Owner(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
+		public static void DontDestroyOnLoad(Object target) => (target as GameObject ?? ((Component)target).gameObject).keep = true;
 	}
 
 	public class GameObject : Object
