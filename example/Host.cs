@@ -107,7 +107,7 @@ public static class Host
 		return collider.gameObject;
 	}
 
-	static AnimationClip Clip(string name, float length) => new AnimationClip { name = name, length = length };
+	static AnimationClip Clip(float length) => new AnimationClip { length = length };
 
 	// The shooter stands between z 0 and 12.5; the goal, 4.2 wide and 4 high, at z 40.
 	static void Juego()
@@ -118,10 +118,9 @@ public static class Host
 		var keeper = Place(new GameObject("Portero") { tag = "GoalKeeper" }, 0, 1, 38.5f);
 		keeper.transform.rotation = Quaternion.Euler(0, 180, 0);
 		var clips = keeper.AddComponent<Animation>();
-		clips.AddClip(Clip("despeje_izquierdo_alto", 0.8f), "portero_despeje_lateral_izquierdo_alto");
-		clips.AddClip(Clip("despeje_derecho_alto", 0.8f), "portero_despeje_lateral_derecho_alto");
-		Add<Portero>(keeper).animaciones = new[] { Clip("quieto", 1), Clip("derecha_bajo", 0.8f), Clip("derecha_alto", 0.8f),
-			Clip("izquierda_bajo", 0.8f), Clip("izquierda_alto", 0.8f), Clip("parada_frontal", 0.6f) };
+		clips.AddClip(Clip(0.8f), "portero_despeje_lateral_izquierdo_alto");
+		clips.AddClip(Clip(0.8f), "portero_despeje_lateral_derecho_alto");
+		Add<Portero>(keeper).animaciones = new[] { Clip(1), Clip(0.8f), Clip(0.8f), Clip(0.8f), Clip(0.8f), Clip(0.6f) };
 		var goalKeeper = Add<GoalKeeper_Script>(keeper);
 		keeper.AddComponent<Collider>();
 
@@ -132,6 +131,7 @@ public static class Host
 			jump.tag = "GoalKeeper_Jump_" + side;
 			Add<GoalKeeperJump>(jump).goalKeeper = goalKeeper;
 		}
+		// The goal mouth: 10 in the centre, 30 beside it, 50 by the posts.
 		foreach (var (points, x) in new[] { (50, -1.75f), (30, -1.05f), (10, 0f), (30, 1.05f), (50, 1.75f) })
 			Zone("PorteriaGol" + points, x, 41.5f, points == 10 ? 1.4f : 0.7f);
 		Zone("PlanoIA2_2", 0, 21.5f, 60);
