@@ -41,7 +41,7 @@ public class ControladorTouch : MonoBehaviour
 	
 	void Start()
 	{
-		rotacionYIni = gameObject.transform.rotation.y * 100;
+		rotacionYIni = gameObject.transform.rotation.eulerAngles.y;
 		desvioRealMin = rotacionYIni - desvioMaximo;
 		desvioRealMax = rotacionYIni + desvioMaximo;
 		objetoArbitro = GameObject.Find("ArbitroControl");
@@ -61,8 +61,8 @@ public class ControladorTouch : MonoBehaviour
 				
 				lanzamientoIniciado = false;
 				
-				gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, rotacionYIni,
-				                                                 gameObject.transform.rotation.z);
+				gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.eulerAngles.x, rotacionYIni,
+				                                                 gameObject.transform.rotation.eulerAngles.z);
 			}
 			
 			if ((toque.phase == TouchPhase.Moved && !fuerzaAplicada) || 
@@ -148,15 +148,15 @@ public class ControladorTouch : MonoBehaviour
 		}
 		
 		// Desvio Angular de la trayectoria del balón
-		if (gameObject.transform.rotation.y * 100 < desvioRealMin)
+		if (Mathf.DeltaAngle(rotacionYIni, gameObject.transform.rotation.eulerAngles.y) < -desvioMaximo)
 		{
-			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, desvioRealMin + 0.1f, 
-			                                                 gameObject.transform.rotation.z);
+			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.eulerAngles.x, desvioRealMin + 0.1f, 
+			                                                 gameObject.transform.rotation.eulerAngles.z);
 		}
-		if (gameObject.transform.rotation.y * 100 > desvioRealMax)
+		if (Mathf.DeltaAngle(rotacionYIni, gameObject.transform.rotation.eulerAngles.y) > desvioMaximo)
 		{
-			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, desvioRealMax - 0.1f,
-			                                                 gameObject.transform.rotation.z);
+			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.eulerAngles.x, desvioRealMax - 0.1f,
+			                                                 gameObject.transform.rotation.eulerAngles.z);
 		}
 		
 		// Eliminar la altura que pueda alcanzar el balón
@@ -234,19 +234,19 @@ public class ControladorTouch : MonoBehaviour
 			float desvioAngularReal = desvioAngularCalculado * desvioMaximo / 100 * 0.8f;
 			desvioAngularReal = desvioAngularReal / 6;
 			
-			if (transform.rotation.y <= desvioRealMin)
+			if (Mathf.DeltaAngle(rotacionYIni, transform.rotation.eulerAngles.y) <= -desvioMaximo)
 			{
-				transform.rotation = Quaternion.Euler(transform.rotation.x, desvioRealMin, 
-				                                      transform.rotation.z);
+				transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, desvioRealMin, 
+				                                      transform.rotation.eulerAngles.z);
 			}
-			else if (transform.rotation.y >= desvioRealMax)
+			else if (Mathf.DeltaAngle(rotacionYIni, transform.rotation.eulerAngles.y) >= desvioMaximo)
 			{
-				transform.rotation = Quaternion.Euler(transform.rotation.x, desvioRealMax, 
-				                                      transform.rotation.z);
+				transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, desvioRealMax, 
+				                                      transform.rotation.eulerAngles.z);
 			}
 			
-			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, rotacionYIni + desvioAngularReal, 
-			                                                 gameObject.transform.rotation.z);
+			gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.eulerAngles.x, rotacionYIni + desvioAngularReal, 
+			                                                 gameObject.transform.rotation.eulerAngles.z);
 			
 
 		}

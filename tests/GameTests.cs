@@ -206,6 +206,9 @@ public class GameTests
 		Assert.Equal(Ball.position.z - 8, Find<Transform>("Main Camera").position.z, 3);
 		Run("swipe 200 300 200 600", "swipe 200 600 200 560");
 		Assert.True(Find<Rigidbody>("Balon(Clone)").velocity.z < 1);
+		Assert.True(Vector3.Dot(Ball.forward, aim) > 0.9999f);
+		Run("swipe 20 600 390 590");
+		Assert.Equal(14.9, Mathf.Acos(Vector3.Dot(Ball.forward, aim)) * 180 / Math.PI, 0.1);
 		Run(Straight);
 		Assert.True(Find<Rigidbody>("Balon(Clone)").velocity.z > 50);
 	}

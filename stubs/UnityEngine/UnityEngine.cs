@@ -203,6 +203,12 @@ namespace UnityEngine
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
+		// The angles that Euler takes back to this rotation, each in [0, 360).
+		public Vector3 eulerAngles => new Vector3(Degrees(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+			Degrees(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))), Degrees(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+
+		static float Degrees(double radians) => (float)((radians * 180 / Math.PI + 360) % 360);
+
 		static Quaternion Turn(float degrees, float ax, float ay, float az)
 		{
 			var s = (float)Math.Sin(degrees * Math.PI / 360);
@@ -242,6 +248,13 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static float Acos(float f) => (float)Math.Acos(f);
+
+		// The shortest turn from current to target, in (-180, 180].
+		public static float DeltaAngle(float current, float target)
+		{
+			var d = ((target - current) % 360 + 360) % 360;
+			return d > 180 ? d - 360 : d;
+		}
 	}
 
 	public static class Random
