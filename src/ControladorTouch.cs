@@ -116,9 +116,9 @@ public class ControladorTouch : MonoBehaviour
 			{
 				if (!GameObject.Find("objetoInvocado"))
 				{
-					GameObject cartelGol = (GameObject)Instantiate(cartelMiss);
-					cartelGol.gameObject.name = "objetoInvocado";
-					Destroy(cartelGol,1f);
+					GameObject cartelFallo = (GameObject)Instantiate(cartelMiss);
+					cartelFallo.gameObject.name = "objetoInvocado";
+					Destroy(cartelFallo,1f);
 				}
 			}
 			
