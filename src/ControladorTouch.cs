@@ -186,7 +186,7 @@ public class ControladorTouch : MonoBehaviour
 	
 	public void ReiniciarBalon()
 	{
-		touchActivo = 0;
+		touchActivo = touchSinIniciar;
 		fuerzaAplicada = false;
 		controlRebotes = false;
 		lanzamientoIniciado = false;
