@@ -34,7 +34,6 @@ public class ArbitroControl : MonoBehaviour
 	void InvocarPelota(int numeroInvocacionPelota)
 	{
 		GameObject objetoReferencia = GameObject.Find("PuntoReferencia");
-		GameObject objetoPortero = GameObject.Find("Portero");
 		
 		float randomZ = Random.Range(0f, 12.54982f);
 		float randomX = Random.Range(0f, 20.69084f) - 10.84542f;
