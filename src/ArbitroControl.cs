@@ -39,7 +39,7 @@ public class ArbitroControl : MonoBehaviour
 		float randomX = Random.Range(0f, 20.69084f) - 10.84542f;
 		
 		GameObject invocarBalon = (GameObject)Instantiate(balon, new Vector3(randomX, 1.089657f, randomZ), 
-			Quaternion.Euler(0, 0, 0));
+			Quaternion.identity);
 		
 		invocarBalon.transform.LookAt(objetoReferencia.transform);
 		
@@ -55,7 +55,7 @@ public class ArbitroControl : MonoBehaviour
 
 		
 		camaraPricipal.transform.position = new Vector3(randomX, 3.88989f, randomZ - 8);
-		camaraPricipal.transform.rotation = Quaternion.Euler(0, 0, 0);
+		camaraPricipal.transform.rotation = Quaternion.identity;
 		camaraPricipal.transform.LookAt(objetoReferencia.transform);
 		
 		
