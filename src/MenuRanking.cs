@@ -26,7 +26,7 @@ public class MenuRanking : MonoBehaviour
 	
 	void Start(){
 		StartCoroutine(RecogerPuntuacionDiaria());
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 	void OnGUI()
 	{

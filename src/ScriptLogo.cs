@@ -8,7 +8,7 @@ public class ScriptLogo : MonoBehaviour
 	
 	void Start()
 	{
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	void Update () 

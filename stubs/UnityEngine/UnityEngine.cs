@@ -319,6 +319,11 @@ namespace UnityEngine
 		public static int width, height, sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class Time
 	{
 		public static float deltaTime => 0.02f;
